@@ -25,13 +25,13 @@ namespace PelvoZa.libServiceBusinessRules
                 try
                 {
                     retrieveFileFlg = File.IsFileStale(clientFileTimestamp
-                        , "https://census-storage.example"
+                        , File.CensusStorageURL
                         , "opendistricts"
                         , "DataFileTimestamps"
                         , "CensusGeometry.txt");
                     // A negative row count means the blob's RowCount metadata is missing or not a
                     // number.
-                    result.rowCount = File.GetBlockBlobRowCount("https://census-storage.example"
+                    result.rowCount = File.GetBlockBlobRowCount(File.CensusStorageURL
                         , "opendistricts"
                         , "DataFileTimestamps"
                         , "CensusGeometry.txt");

@@ -25,7 +25,7 @@ namespace PelvoZa.libServiceBusinessRules
                 {
                     // The staleness result is discarded; this call only matters for whether it
                     // throws.
-                    File.IsFileStale(clientFileTimestamp, "https://census-storage.example", "opendistricts", "DataFileTimestamps", "DistrictPlanTypes.txt");
+                    File.IsFileStale(clientFileTimestamp, File.CensusStorageURL, "opendistricts", "DataFileTimestamps", "DistrictPlanTypes.txt");
                 }
                 catch //swallow error and get the file anyway; 
                 {

@@ -158,7 +158,7 @@ namespace PelvoZa.libServiceBusinessRules
         /// </summary>
         public static double AreaFromBoundingBox(BoundingBoxDTO boundingBox)
         {
-            return (boundingBox.northWest.latitude - boundingBox.southEast.latitude) * (boundingBox.northWest.longitude - boundingBox.southEast.longitude);
+            return (boundingBox.northWest.latitude - boundingBox.southEast.latitude) * (boundingBox.southEast.longitude - boundingBox.northWest.longitude);
         }
     }
 

@@ -18,6 +18,14 @@ namespace PelvoZa.libServiceBusinessRules
     public static class File
     {
         /// <summary>
+        /// The storage base URL, from the setting CensusStorageURL; the service's own storage by default.
+        /// </summary>
+        public static string CensusStorageURL
+        {
+            get { return Environment.GetEnvironmentVariable("CensusStorageURL") ?? "https://census-storage.example"; }
+        }
+
+        /// <summary>
         /// Chooses binary or text download by file type; any type other than BinaryBlob is read as
         /// text.
         /// </summary>
@@ -113,7 +121,7 @@ namespace PelvoZa.libServiceBusinessRules
             Uri requested;
             // Relative or malformed URLs are rejected before any comparison.
             if (String.IsNullOrEmpty(url) || !Uri.TryCreate(url, UriKind.Absolute, out requested)) { return false; }
-            List<Uri> endpoints = new List<Uri> { new Uri("https://census-storage.example") };
+            List<Uri> endpoints = new List<Uri> { new Uri(CensusStorageURL) };
             try
             {
                 // A missing or unreadable configuration setting is ignored and only the fixed
@@ -135,7 +143,7 @@ namespace PelvoZa.libServiceBusinessRules
             try
             {
                 viewSTO.directory = directoryName;
-                viewSTO.files = GetCloudDirectoryBlobInfo("https://census-storage.example"
+                viewSTO.files = GetCloudDirectoryBlobInfo(CensusStorageURL
                                                         , "opendistricts"
                                                        , directoryName);
             }
