@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Runtime.Serialization;
 
 using PelvoZa.libServiceBusinessRules;
@@ -45,7 +46,7 @@ public static class Program
     private static T Unpack<T>(byte[] packed)
     {
         if (packed == null) { return default(T); }
-        using (Stream data = new System.IO.Compression.GZipStream(new MemoryStream(packed), System.IO.Compression.CompressionMode.Decompress))
+        using (Stream data = new GZipStream(new MemoryStream(packed), CompressionMode.Decompress))
         {
             return (T)new DataContractSerializer(typeof(T)).ReadObject(data);
         }
