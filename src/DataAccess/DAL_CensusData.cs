@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlTypes;
 using System.Globalization;
 using System.Linq;
 
@@ -124,7 +123,7 @@ namespace PelvoZa.DataAccess
             double degreesPerPixel = 360 / (256 * Math.Pow(2, zoomLevel));
             return DAL_Global.Query("SELECT region_id, ST_AsText(ST_SimplifyPreserveTopology(shape, $3)), center_lat, center_lng FROM region"
                 + " WHERE layer_id = $1 AND region_id = ANY($2) ORDER BY region_id",
-                row => new SQLRegionDTO { regionID = row.GetInt32(0), mapGeom = FromWKT(row.GetString(1)), centerLatY = row.GetDouble(2), centerLngX = row.GetDouble(3) },
+                row => new SQLRegionDTO { regionID = row.GetInt32(0), mapGeom = TOOLS_SQLGeometry.FromWKT(row.GetString(1)), centerLatY = row.GetDouble(2), centerLngX = row.GetDouble(3) },
                 iLayerID, iRegionIDList.ToArray(), degreesPerPixel);
         }
 
@@ -135,7 +134,7 @@ namespace PelvoZa.DataAccess
             int[] layers = values.Where((value, index) => index % 2 == 0).ToArray();
             int[] regions = values.Where((value, index) => index % 2 == 1).ToArray();
             return DAL_Global.Query("SELECT ST_AsText(r.shape) FROM unnest($1::int[], $2::int[]) AS p(layer_id, region_id) JOIN region r USING (layer_id, region_id)",
-                row => FromWKT(row.GetString(0)), layers, regions);
+                row => TOOLS_SQLGeometry.FromWKT(row.GetString(0)), layers, regions);
         }
 
         public List<ACSDistrictSummaryReportDefinitionDTO> GetACSReportDefinition()
@@ -156,11 +155,6 @@ namespace PelvoZa.DataAccess
         {
             return GetRegionListData(-1, iRegionIDList.Split(',').Select(Int32.Parse).ToList(), iSourceLayerIDList, iDictionaryIDList)
                 .ConvertAll(total => new ACSDistrictSummaryDataDTO { dataDictionaryID = total.dataDictionaryID, dataValue = total.dataValue });
-        }
-
-        private static SqlGeometry FromWKT(string wkt)
-        {
-            return SqlGeometry.STGeomFromText(new SqlChars(wkt), TOOLS_SQLGeometry.SRID);
         }
 
         /// <summary>The shape as a WKT multipolygon: one polygon per entry, its exterior ring then its holes.</summary>

@@ -15,11 +15,17 @@ namespace PelvoZa.DataAccess.SQLServerTypes
     /// </summary>
     public static class TOOLS_SQLGeometry
     {
-        public const int SRID = 4326;
+        private const int SRID = 4326;
 
         public static SqlGeometry BuildBoxFromCorners(double north, double south, double east, double west)
         {
             string wkt = String.Format(CultureInfo.InvariantCulture, "POLYGON(({3} {1}, {2} {1}, {2} {0}, {3} {0}, {3} {1}))", north, south, east, west);
+            return FromWKT(wkt);
+        }
+
+        /// <summary>The geometry of the WKT text, in SRID 4326.</summary>
+        public static SqlGeometry FromWKT(string wkt)
+        {
             return SqlGeometry.STGeomFromText(new SqlChars(wkt), SRID);
         }
 
