@@ -66,7 +66,7 @@ namespace PelvoZa.libServiceBusinessRules
                 {
                     throw new Exception("GetBlobTextFile failed: file is not located in cloud storage");
                 }
-                WebClient webClient = new WebClient();
+                using WebClient webClient = new WebClient();
                 byte[] dataBuffer = webClient.DownloadData(fileToGet.url);
                 ASCIIEncoding ascii = new ASCIIEncoding();
                 // ASCII decoding turns every byte above 127 into '?', so non-ASCII text does not
@@ -99,7 +99,7 @@ namespace PelvoZa.libServiceBusinessRules
                 {
                     throw new Exception("GetBlobBinaryFile failed: file is not located in cloud storage");
                 }
-                WebClient webClient = new WebClient();
+                using WebClient webClient = new WebClient();
                 byte[] dataBuffer = webClient.DownloadData(fileToGet.url);
                 result.fileInfo = fileToGet;
                 result.fileInfo.isCompressed = true;
