@@ -55,7 +55,6 @@ namespace PelvoZa.libServiceBusinessRules
                     // otherwise it returns null instead of a shape.
                     unclipped.STSrid = geom.STSrid; //Spatial Reference identifier must be same as the polygons the geom variable carries
                     geom = geom.STIntersection(unclipped);
-                    string tmpWKT2 = geom.ToString();
                     // A district wholly outside the view is reported through errorMessage, leaving
                     // the shape fields empty.
                     if (emptyGeometricCollection == geom.ToString())
