@@ -39,25 +39,22 @@ namespace PelvoZa.libServiceBusinessRules
             try
             {
                 DAL_CensusData DALDataAccess = new DAL_CensusData();
-                List<String> _dataDictionaryIDList = DALDataAccess.GetACSDictionaryIDs(iTableIDList);
-                IEnumerable<String> query = from itemresult in _dataDictionaryIDList
-                                            select itemresult;
-                // Holds the number of dictionary IDs, whatever the variable name says.
-                var stateIDsCount = query.Count();
+                List<String> dataDictionaryIDList = DALDataAccess.GetACSDictionaryIDs(iTableIDList);
+                var dictionaryIDsCount = dataDictionaryIDList.Count;
                 string iSourceLayerIDList = "";
                 // Repeats the source layer once per dictionary ID so both comma lists line up by
                 // position; e.g. layer 7 and three IDs give "7,7,7".
-                for (var i = 0; i < stateIDsCount; i++ )
+                for (var i = 0; i < dictionaryIDsCount; i++ )
                 {
                     // With a single ID the result is just the layer ID, same as the last-item
                     // branch.
-                    if (stateIDsCount == 1) //if there is only one then no comma
+                    if (dictionaryIDsCount == 1) //if there is only one then no comma
                     {
                         iSourceLayerIDList += iSourceLayerID;
                     }
                     else
                     {
-                        if (i == stateIDsCount - 1) //if it is the last character in list also no comma
+                        if (i == dictionaryIDsCount - 1) //if it is the last character in list also no comma
                         {
                             iSourceLayerIDList += iSourceLayerID;
                         }
@@ -68,7 +65,7 @@ namespace PelvoZa.libServiceBusinessRules
                     }
                 }
                 // Follows the same order as the repeated layer list above.
-                string iDictionaryIDList = String.Join(",", query.ToArray());
+                string iDictionaryIDList = String.Join(",", dataDictionaryIDList);
                 string iRegionIDList = CompressionManager.Decompress(compressediRegionIDList); //decompress the byte array into string list
                 // An empty region list returns an empty summary and skips the summary query.
                 if (iRegionIDList.Equals(""))
