@@ -214,13 +214,8 @@ namespace PelvoZa.libServiceBusinessRules
         /// </summary>
         public static Boolean IsFileStale(DateTime clientTimeStampUTC, string blobBaseURL, string blobContainer, string blobDirectory, string blobFileName)
         {
-            Boolean result = false;
-
             DateTime dataFileTimestamp = File.GetBlockBlobDateTime(blobBaseURL, blobContainer, blobDirectory, blobFileName);
-            if (clientTimeStampUTC < dataFileTimestamp)  
-                return result = true;                     
-
-            return result = false;
+            return clientTimeStampUTC < dataFileTimestamp;
         }
 
         public static Int32 GetBlockBlobRowCount(string baseURL, string container, string directory, string fileName)
