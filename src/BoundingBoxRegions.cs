@@ -87,14 +87,7 @@ namespace PelvoZa.libServiceBusinessRules
             MapMultiShapeDTO mapShape = BuildBoundingBox(iNorth, iEast, iSouth, iWest); 
             DAL_CensusData dalCensus = new DAL_CensusData();
 
-            List<int> regionIDList = dalCensus.GetShapeRegionIDs(targetLayerID, mapShape);
-            
-            var query = from regionID in regionIDList
-                        select regionID;
-
-            List<int> regionIntList = query.ToList();
-            return regionIntList;
-            
+            return dalCensus.GetShapeRegionIDs(targetLayerID, mapShape);
         }
 
         /// <summary>
@@ -176,7 +169,7 @@ namespace PelvoZa.libServiceBusinessRules
                     {
                         try
                         {
-                            SqlGeometry pointOnSurface = (shape.mapGeom).STPointOnSurface();
+                            SqlGeometry pointOnSurface = shape.mapGeom.STPointOnSurface();
                             // PointDTO takes latitude first, so STY goes before STX.
                             centroid = new PointDTO((double)pointOnSurface.STPointN(1).STY, (double)pointOnSurface.STPointN(1).STX);
                         }
@@ -272,8 +265,7 @@ namespace PelvoZa.libServiceBusinessRules
             {
                 rgn.name = String.Empty;
             }
-            List<RegionDTO> regionListWithData = regionsList;
-            return regionListWithData;
+            return regionsList;
         }
 
         /// <summary>
@@ -288,13 +280,7 @@ namespace PelvoZa.libServiceBusinessRules
             {
 
                 DAL_CensusData dal = new DAL_CensusData();
-                List<RegionDataDTO> regionsList = dal.GetRegionListData(iTargetLayerID, iRegionIDList, iSourceLayerIDList, iDictionaryIDList);
-
-                
-                var query = from q in regionsList
-                            select q;
-
-                answer.regionsDataList = query.ToList();
+                answer.regionsDataList = dal.GetRegionListData(iTargetLayerID, iRegionIDList, iSourceLayerIDList, iDictionaryIDList);
                 answer.layerID = iTargetLayerID;
 
                 return answer;

@@ -22,11 +22,7 @@ namespace PelvoZa.libServiceBusinessRules
                 // the call fails.
                 viewSTO.dictionary = new List<DataDictionaryDTO>();
                 DAL_CensusData DALDataAccess = new DAL_CensusData();
-                List<DataDictionaryDTO> results = DALDataAccess.GetLayerDataDictionary(layerID);
-
-                IEnumerable<DataDictionaryDTO> query = from itemresult in results
-                                                       select itemresult;
-                viewSTO.dictionary = query.ToList();
+                viewSTO.dictionary = DALDataAccess.GetLayerDataDictionary(layerID);
                 return viewSTO;
             }
             catch (Exception ex)

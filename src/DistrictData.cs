@@ -25,13 +25,8 @@ namespace PelvoZa.libServiceBusinessRules
             DAL_CensusData DALDataAccess = new DAL_CensusData();
             // The region list must be integers separated by commas; empty entries or spaces make
             // Int32.Parse throw. Layer -1 is passed as the target layer.
-            List<RegionDataDTO> results = DALDataAccess.GetRegionListData(-1, iRegionIDList.Split(',').Select(Int32.Parse).ToList(), 
+            return DALDataAccess.GetRegionListData(-1, iRegionIDList.Split(',').Select(Int32.Parse).ToList(), 
                 iSourceLayerIDList, iDictionaryIDList);
-
-            IEnumerable<RegionDataDTO> districtSummaryResults = from itemresult in results
-                                                   select itemresult;
-
-            return districtSummaryResults.ToList();
         }
     }
 }

@@ -20,12 +20,7 @@ namespace PelvoZa.libServiceBusinessRules
             try
             {
                 DAL_CensusData DALDataAccess = new DAL_CensusData();
-                List<RegionDataDTO> results = DALDataAccess.GetRegionListData(iTargetLayerID, iRegionIDList, iSourceLayerIDList, iDictionaryIDList);
-                IEnumerable<RegionDataDTO> query = from itemresult in results
-                                                   select itemresult;
-                // The query is an identity projection, so this copies the list in the order the
-                // data layer returned it.
-                viewSTO.regionsDataList = query.ToList();
+                viewSTO.regionsDataList = DALDataAccess.GetRegionListData(iTargetLayerID, iRegionIDList, iSourceLayerIDList, iDictionaryIDList);
                 viewSTO.layerID = iTargetLayerID;
                 return viewSTO;
             }
@@ -47,9 +42,7 @@ namespace PelvoZa.libServiceBusinessRules
             try
             {
                 DAL_CensusData DALDataAccess = new DAL_CensusData();
-                List<RegionDataNameAndValueDTO> results = DALDataAccess.GetRegionData(iLayerID, iRegionID);
-                viewSTO.regionDataList = (from itemresult in results
-                                          select itemresult).ToList();
+                viewSTO.regionDataList = DALDataAccess.GetRegionData(iLayerID, iRegionID);
                 return viewSTO;
             }
             catch (Exception ex)
