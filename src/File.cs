@@ -90,7 +90,7 @@ namespace PelvoZa.libServiceBusinessRules
         /// </summary>
         /// <param name="fileToGet">Info of the file on cloud, including its URL</param>
         /// <returns></returns>
-        public static PelvoZa.libSTO.FileSTO GetBlobBinaryFile(FileInfoDTO fileToGet)
+        public static FileSTO GetBlobBinaryFile(FileInfoDTO fileToGet)
         {
             FileSTO result = new FileSTO(); 
             try

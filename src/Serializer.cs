@@ -23,8 +23,8 @@ namespace PelvoZa.libServiceBusinessRules
         {
             // Uses the runtime type, so a derived object is written with its own contract; a null
             // argument throws here.
-            System.Type objectType = objectToSerialize.GetType();
-            System.Runtime.Serialization.DataContractSerializer formatter = new System.Runtime.Serialization.DataContractSerializer(objectType);
+            Type objectType = objectToSerialize.GetType();
+            DataContractSerializer formatter = new DataContractSerializer(objectType);
 
             MemoryStream stream = new MemoryStream();
             formatter.WriteObject(stream, objectToSerialize);
